@@ -361,6 +361,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             Debug.Log("GAME OVER");
             StateMachine.ChangeState(GameState.Finished);
             resultsScreen.SetActive(true);
+            eventManager.EndGameReset();
         }
     }
 
