@@ -115,12 +115,12 @@ public static class Scenes
     /// </summary>
     public static T With<T>(this T target, string field, object value) where T : Component
     {
-        Type type = target.GetType();
-        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+        FieldInfo info = null;
+        for (Type type = target.GetType(); info == null; type = type.BaseType)
         {
-            type = type.BaseType;
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
-        type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        info.SetValue(target, value);
         return target;
     }
 
