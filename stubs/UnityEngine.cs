@@ -80,7 +80,6 @@ namespace UnityEngine
     public class Object
     {
         public virtual string name { get; set; }
-        internal bool destroyed;
 
         public static GameObject Instantiate(GameObject original, Transform parent) =>
             Engine.Clone(original, parent, original.transform.localPosition);
@@ -106,7 +105,6 @@ namespace UnityEngine
                     Engine.Disable(behaviour);
                 }
                 component.gameObject.components.Remove(component);
-                component.destroyed = true;
             }
         }
     }
