@@ -77,9 +77,7 @@ public class GameBoxController : MonoBehaviour, MMEventListener<MMStateChangeEve
         if (evt.NewState == GameState.Finished)
         {
             Debug.Log("Delete spawned box since game is already over");
-            // Destroys this component only, not the GameObject, so the box stays visible and its
-            // tween continues.
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 }

@@ -328,7 +328,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
     private bool D2DiceRoll()
     {
         // Returns true with probability one half.
-        return new System.Random().Next(2) == 1;
+        return Random.Range(0, 2) == 1;
     }
 
     private void SwapChildOrder(Transform child1, Transform child2) {

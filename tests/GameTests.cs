@@ -129,7 +129,7 @@ public class GameTests
         Play.WaitUntil(() => Play.Label("Lives") == "0", 40f);
         Assert.Equal(GameState.Finished, manager.StateMachine.CurrentState);
         Assert.True(Scenes.Find("Results").activeSelf);
-        Assert.Null(Scenes.Find("Box(Clone)").GetComponent<GameBoxController>());
+        Assert.DoesNotContain(Engine.Objects, go => go.name == "Box(Clone)");
 
         List<(float time, string text)> notices = Play.Watch(30f);
         Assert.DoesNotContain(notices, notice => notice.text != "CONTROLS FIXED");
