@@ -40,24 +40,24 @@ public class GameBoxController : MonoBehaviour, MMEventListener<MMStateChangeEve
 
     /// <summary>
     /// Each stamp consumes its pivot so no two stamps share a spot. With fewer pivots than total
-    /// stamps, ChosePivot is called on an empty list and Range(0, 0) returns 0, which throws on
+    /// stamps, ChoosePivot is called on an empty list and Range(0, 0) returns 0, which throws on
     /// indexing.
     /// </summary>
     private void SetStamp(GameObject stamp, int num)
     {
         for (int i = 0; i < num; i++)
         {
-            var pivot = ChosePivot();
+            var pivot = ChoosePivot();
             
-           GameObject triStamp = Instantiate(stamp, pivot);
+           GameObject newStamp = Instantiate(stamp, pivot);
            // Set explicitly so the stamp sits exactly on the pivot regardless of the prefab's own
            // offset.
-           triStamp.transform.position = pivot.position;
+           newStamp.transform.position = pivot.position;
            spawnPivots.Remove(pivot);
         }
     }
 
-    private Transform ChosePivot()
+    private Transform ChoosePivot()
     {
         return spawnPivots[Random.Range(0, spawnPivots.Count)];
     }
