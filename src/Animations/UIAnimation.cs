@@ -50,8 +50,8 @@ namespace Animations
         {
             // Cancels the current source and replaces it, so the field holds an uncancelled source
             // afterwards.
-            CancellationToken.Cancel();
-            CancellationToken = new CancellationTokenSource();
+            CancellationSource.Cancel();
+            CancellationSource = new CancellationTokenSource();
         }
 
         /// <summary>
@@ -77,6 +77,6 @@ namespace Animations
         }
 
 
-        protected CancellationTokenSource CancellationToken = new();
+        protected CancellationTokenSource CancellationSource = new();
     }
 }
