@@ -65,14 +65,12 @@ public class CrowdedEvent : MonoBehaviour, IEvent
                 Vector3 spawnPosition = new Vector3(lSpawner.position.x, lSpawner.position.y + displacementY,
                     lSpawner.position.z);
                 GameObject p = Instantiate(personPrefab, spawnPosition, Quaternion.identity);
-                MovePerson mp = p.GetComponent<MovePerson>();
-                mp.SetDirection(true);
+                p.GetComponent<MovePerson>().SetDirection(true);
             }
             else
             {
                 GameObject p = Instantiate(personPrefab, rSpawner.position, Quaternion.identity);
-                MovePerson mp = p.GetComponent<MovePerson>();
-                mp.SetDirection(false);
+                p.GetComponent<MovePerson>().SetDirection(false);
                 // Negative x mirrors the sprite to face left; this overrides the prefab's own
                 // scale with 0.35.
                 p.transform.localScale = new Vector3(-0.35f, 0.35f, 0.35f);

@@ -47,8 +47,7 @@ public class EventManager : MonoBehaviour
     {
         foreach (GameObject eventGO in events)
         {
-            IEvent iEvent = eventGO.GetComponent<IEvent>();
-            iEvent.ResetEvent();
+            eventGO.GetComponent<IEvent>().ResetEvent();
 
         }
         StopAllCoroutines();

@@ -215,11 +215,9 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             trianglePlusAction.started += SubtractTriangle;
             triangleLessAction.started += AddTriangle;
             triangleScramble = true;
-            Transform plus = triangleInputPlus.transform;
-            Transform less = triangleInputLess.transform;
             // Swapping sibling order moves the on-screen buttons so the layout matches the
             // inverted bindings.
-            SwapChildOrder(plus, less);
+            SwapChildOrder(triangleInputPlus.transform, triangleInputLess.transform);
         }
         else
         {
@@ -230,9 +228,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             squarePlusAction.started += SubtractSquare;
             squareLessAction.started += AddSquare;
             squareScramble = true;
-            Transform plus = squareInputPlus.transform;
-            Transform less = squareInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(squareInputPlus.transform, squareInputLess.transform);
         }
         
         if (D2DiceRoll())
@@ -244,9 +240,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             circlePlusAction.started += SubtractCircles;
             circleLessAction.started += AddCircles;
             circleScramble = true;
-            Transform plus = circleInputPlus.transform;
-            Transform less = circleInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(circleInputPlus.transform, circleInputLess.transform);
         }
         else
         {
@@ -257,9 +251,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             starPlusAction.started += SubtractStars;
             starLessAction.started += AddStars;
             starScramble = true;
-            Transform plus = starInputPlus.transform;
-            Transform less = starInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(starInputPlus.transform, starInputLess.transform);
 
         }
     }
@@ -279,9 +271,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             trianglePlusAction.started += AddTriangle;
             triangleLessAction.started += SubtractTriangle;
             triangleScramble = false;
-            Transform plus = triangleInputPlus.transform;
-            Transform less = triangleInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(triangleInputPlus.transform, triangleInputLess.transform);
         }
 
         if (squareScramble)
@@ -292,9 +282,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             squarePlusAction.started += AddSquare;
             squareLessAction.started += SubtractSquare;
             squareScramble = false;
-            Transform plus = squareInputPlus.transform;
-            Transform less = squareInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(squareInputPlus.transform, squareInputLess.transform);
         }
         
         if (circleScramble)
@@ -305,9 +293,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             circlePlusAction.started += AddCircles;
             circleLessAction.started += SubtractCircles;
             circleScramble = false;
-            Transform plus = circleInputPlus.transform;
-            Transform less = circleInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(circleInputPlus.transform, circleInputLess.transform);
 
         }
         if (starScramble)
@@ -318,9 +304,7 @@ public class GameManager : MonoBehaviour, MMEventListener<GameBoxEvent>
             starPlusAction.started += AddStars;
             starLessAction.started += SubtractStars;
             starScramble = false;
-            Transform plus = starInputPlus.transform;
-            Transform less = starInputLess.transform;
-            SwapChildOrder(plus, less);
+            SwapChildOrder(starInputPlus.transform, starInputLess.transform);
 
         }
     }
